@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ButtonHomeLevels : MonoBehaviour
+{
+	public Text TextLevelNumber;
+	public GameObject LockIcon;
+	public GameObject[] StarImage;
+	public GameObject TextBestScore;
+}
