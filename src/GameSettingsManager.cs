@@ -105,8 +105,7 @@ public class GameSettingsManager : MonoBehaviour
 
                     // Fallback for desktop & mobile
                     var fbUrl = "https://facebook.com/sample-studio-page/";
-                    // The app check runs on iOS as well, but it calls Android classes.
-                    if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+                    if (Application.platform == RuntimePlatform.Android)
                     {
                         if (ElmevoUtilities.checkPackageAppIsPresent("com.facebook.katana"))
                         {

@@ -17,6 +17,7 @@ void Awake(){ }
 
 // Use this for initialization
 void Start () {
+StartCoroutine(updateScoreText());
 
 	btnPlay.onClick.AddListener(() =>
 	{

@@ -8,6 +8,7 @@ public class LevelTimer : Level
 	private bool timeOut = false;
 	void Start()
 	{
+		initializSomeComponent ();
 		type = LevelType.TIMER;
 		ScoreAndCoinManager.instance.SetLevelType(type);
 		Debug.Log ("Time: " + timeInSeconds + "second. Target score: " + targetScore);
