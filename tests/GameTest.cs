@@ -53,6 +53,8 @@ public abstract class GameTest : IDisposable
 		Engine.RunFrames(2);
 		for (int i = 0; i < 2000 && DataPreferance.isFilling; i++) Engine.RunFrame();
 		Assert.False(DataPreferance.isFilling);
+		// The level decides on the frame after a fill.
+		Engine.RunFrames(2);
 	}
 
 	protected static void Refill(Grid grid)
