@@ -179,7 +179,7 @@ public static class Program
 			{
 				PieceGame piece = grid.GetPieceFromCoordinate(x, y);
 				text.Append(Cell(piece));
-				text.Append(under.ContainsKey(x + "," + y) ? "k" + under[x + "," + y] : "  ");
+				text.Append(under.ContainsKey(x + "," + y) ? "k" + under[x + "," + y] + " " : "   ");
 			}
 			text.AppendLine();
 		}
