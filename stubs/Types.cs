@@ -12,13 +12,11 @@ namespace UnityEngine
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public override string ToString() { return "(" + x + ", " + y + ")"; }
 	}
 
 	public struct Vector3
 	{
 		public float x, y, z;
-		public Vector3(float x, float y) : this(x, y, 0) { }
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -29,7 +27,6 @@ namespace UnityEngine
 			t = Mathf.Clamp01(t);
 			return a + (b - a) * t;
 		}
-		public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
 	}
 
 	/// <summary>
@@ -59,7 +56,6 @@ namespace UnityEngine
 		/// The upper bound is left out.
 		/// </summary>
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
 	}
 
 	/// <summary>
@@ -150,28 +146,13 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
 		}
 
-		public static string GetString(string key, string defaultValue = "")
+		public static void SetInt(string key, int value)
 		{
-			return Values.TryGetValue(key, out string v) ? v : defaultValue;
-		}
-
-		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-
-		public static void SetString(string key, string value)
-		{
-			Values[key] = value;
+			Values[key] = value.ToString();
 			Save();
 		}
 
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
-
-		public static void Save()
+		static void Save()
 		{
 			File.WriteAllLines(file, Values.Select(p => p.Key + "\t" + p.Value));
 		}

@@ -32,6 +32,7 @@ public abstract class GameTest : IDisposable
 	public void Dispose()
 	{
 		File.Delete(PlayerPrefs.path);
+		File.Delete(Path.Combine(Path.GetTempPath(), "Player.log"));
 	}
 
 	protected static void Load(string scene)
