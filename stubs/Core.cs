@@ -327,13 +327,17 @@ namespace UnityEngine
 			Time.Advance(FrameStep);
 			Input.BeginFrame();
 			SceneManager.ProcessPending();
-			foreach (MonoBehaviour b in LiveBehaviours()) if (!b.started && b.awoken && b.enabled && Live(b))
+			List<MonoBehaviour> behaviours = LiveBehaviours();
+			foreach (MonoBehaviour b in behaviours) if (!b.started && b.awoken && b.enabled && Live(b))
 			{
 				b.started = true;
 				Call(b, "Start");
 			}
-			foreach (MonoBehaviour b in LiveBehaviours()) if (b.started && b.enabled && Live(b)) Call(b, "Update");
-			foreach (MonoBehaviour b in LiveBehaviours()) if (b.started && b.enabled && Live(b)) Call(b, "FixedUpdate");
+			// What a Start makes starts next frame, so the same list serves Update and FixedUpdate.
+			foreach (string message in new[] { "Update", "FixedUpdate" })
+			{
+				foreach (MonoBehaviour b in behaviours) if (b.started && b.enabled && Live(b)) Call(b, message);
+			}
 			RunCoroutines(false);
 			RunCoroutines(true);
 			Input.EndFrame();

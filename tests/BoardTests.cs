@@ -83,12 +83,12 @@ public class BoardTests : GameTest
 		Paint(grid, 2, 1, ColorType.PINK);
 		if (when == "filling") grid.StartCoroutine(grid.Fill());
 		if (when == "game over") DataPreferance.isGameOver = true;
-		if (when == "how to play") Load2("SceneHowToPlay");
+		if (when == "how to play") LoadAdditive("SceneHowToPlay");
 		Program.Swap(2, 1, 2, 0);
 		Assert.Equal(0, Count(grid, PieceType.EMPTY));
 	}
 
-	static void Load2(string scene)
+	static void LoadAdditive(string scene)
 	{
 		UnityEngine.SceneManagement.SceneManager.LoadScene(scene, UnityEngine.SceneManagement.LoadSceneMode.Additive);
 		Engine.RunFrames(2);

@@ -17,9 +17,9 @@ public class MenuTests : GameTest
 		return home.btnContainerPanel.GetChild(level - 1).GetComponent<ButtonHomeLevels>();
 	}
 
-	static bool Marked(Component button, string child = "img_inner")
+	static bool Marked(Component button)
 	{
-		return button.transform.Find(child).GetComponent<Image>().enabled;
+		return button.transform.Find("img_inner").GetComponent<Image>().enabled;
 	}
 
 	[Fact]
