@@ -32,7 +32,7 @@ public static class Program
 			{
 				Console.Write(Run(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)));
 			}
-			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
 			{
 				Console.WriteLine("Can't read that. " + Help);
 			}
@@ -77,6 +77,12 @@ public static class Program
 		return go;
 	}
 
+	static T Found<T>(T found) where T : Object
+	{
+		if (found == null) throw new FormatException();
+		return found;
+	}
+
 	public static void Click(string buttonName)
 	{
 		Button button = Find(buttonName).GetComponent<Button>();
@@ -89,13 +95,13 @@ public static class Program
 	/// </summary>
 	public static void PickLevel(int level)
 	{
-		Transform list = Object.FindObjectOfType<HomeScrollManager>().btnContainerPanel;
+		Transform list = Found(Object.FindObjectOfType<HomeScrollManager>()).btnContainerPanel;
 		list.GetChild(level - 1).GetComponent<Button>().onClick.Invoke();
 	}
 
 	static PieceGame Piece(int x, int y)
 	{
-		return Object.FindObjectOfType<Grid>().GetPieceFromCoordinate(x, y);
+		return Found(Found(Object.FindObjectOfType<Grid>()).GetPieceFromCoordinate(x, y));
 	}
 
 	/// <summary>
@@ -103,9 +109,9 @@ public static class Program
 	/// </summary>
 	public static void Swap(int x1, int y1, int x2, int y2)
 	{
-		PieceGame first = Piece(x1, y1);
+		PieceGame first = Piece(x1, y1), second = Piece(x2, y2);
 		first.gameObject.SendMessage("OnMouseDown");
-		Piece(x2, y2).gameObject.SendMessage("OnMouseEnter");
+		second.gameObject.SendMessage("OnMouseEnter");
 		first.gameObject.SendMessage("OnMouseUp");
 	}
 
@@ -121,7 +127,7 @@ public static class Program
 	/// </summary>
 	public static void Drag(float speed, float dx)
 	{
-		HomeScrollManager home = Object.FindObjectOfType<HomeScrollManager>();
+		HomeScrollManager home = Found(Object.FindObjectOfType<HomeScrollManager>());
 		Input.SetAxis("Mouse X", speed);
 		home.SendMessage("StartDrag");
 		home.scrollPanel.anchoredPosition = new Vector2(home.scrollPanel.anchoredPosition.x + dx, 0);

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -31,5 +32,21 @@ public class StartTests : GameTest
 		Assert.Equal("a", data.LoadMatrixOfLevel(2, true)[0, 0]);
 		Assert.Equal("score", data.getLevelTypeOf(36));
 		Assert.Equal(data.getBasicInfoOfLevel(1), data.getBasicInfoOfLevel(36));
+	}
+
+	[Fact]
+	public void BoardCommandsThatDontFitTheScreenAreRefusedAndTheNextRuns()
+	{
+		Load("MainMenu");
+		Assert.Throws<FormatException>(() => Program.Run(new[] { "swap", "0", "0", "1", "0" }));
+		Grid grid = PlayLevel(1);
+		KnownBoard(grid);
+		Paint(grid, 0, 0, PieceColor.ColorType.PINK);
+		Paint(grid, 1, 0, PieceColor.ColorType.PINK);
+		Paint(grid, 2, 1, PieceColor.ColorType.PINK);
+		Assert.Throws<FormatException>(() => Program.Run(new[] { "swap", "8", "8", "9", "8" }));
+		Assert.True(Shows("20"));
+		Program.Run(new[] { "swap", "2", "1", "2", "0" });
+		Assert.True(Shows("19"));
 	}
 }
