@@ -72,9 +72,7 @@ public static class Program
 
 	static GameObject Find(string name)
 	{
-		GameObject go = GameObject.Find(name);
-		if (go == null) throw new FormatException();
-		return go;
+		return Found(GameObject.Find(name));
 	}
 
 	static T Found<T>(T found) where T : Object
@@ -85,9 +83,7 @@ public static class Program
 
 	public static void Click(string buttonName)
 	{
-		Button button = Find(buttonName).GetComponent<Button>();
-		if (button == null) throw new FormatException();
-		button.onClick.Invoke();
+		Found(Find(buttonName).GetComponent<Button>()).onClick.Invoke();
 	}
 
 	/// <summary>
