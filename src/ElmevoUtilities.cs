@@ -37,6 +37,7 @@ public static class ElmevoUtilities
         {
             AndroidJavaObject appInfo = appList.Call<AndroidJavaObject>("get", new object[] { i });
             string text = appInfo.Get<string>("packageName");
+            appInfo.Dispose();
             // CompareTo returns 0 only on an exact ordinal match of the whole name.
             int num2 = text.CompareTo(package);
             if (num2 == 0)

@@ -417,16 +417,16 @@ public class Grid : MonoBehaviour {
 
 	/// <summary>
 	/// powerPieceId is 1-based: 1 SURROUND, 2 SURROUND_PLUS, 3 RAINBOW. The armed power goes to the
-	/// next pressed piece that isn't an AA–FF obstacle; pressing one of those keeps the power
-	/// armed.
+	/// next pressed piece that isn't an AA–FF obstacle and can be cleared; pressing any other keeps
+	/// the power armed.
 	/// </summary>
 	private void generateGamePowerPieceAt (PieceGame piece) {
-		if (isGeneratePower && !isThisPieceObstacle(piece.X, piece.Y)) {
+		if (isGeneratePower && !isThisPieceObstacle(piece.X, piece.Y) && ForceClearPiece (piece.X, piece.Y,false)) {
 			isGeneratePower = false;
 			DataPreferance.instance.settleGamePower(powerPieceId,-1);
-			// No EMPTY is spawned here because the power piece takes the cell.
-			ForceClearPiece (piece.X, piece.Y,false);
-			SpawnNewPiece (piece.X, piece.Y, powerPieceType [powerPieceId-1], true);
+			// No EMPTY is spawned here because the power piece takes the cell, and a drag goes on
+			// with it.
+			pressedPiece = SpawnNewPiece (piece.X, piece.Y, powerPieceType [powerPieceId-1], true);
 		}
 	}
 
@@ -785,7 +785,9 @@ public class Grid : MonoBehaviour {
 				}
 			}
 
+			// The new Fill finishes this one: it clears isFilling and calls OnFillCompleted.
 			StartCoroutine (Fill());
+			yield break;
 		}
 
 		// From here ClearPiece turns OBSTACLE_TOP into a coloured NORMAL piece and breaks
@@ -1257,7 +1259,7 @@ public class Grid : MonoBehaviour {
                         // Our Default random piece.
                         if (specialPieceType != PieceType.COUNT)
                         {
-							Destroy(pieces2DArray[specialPieceX, specialPieceY]);
+							Destroy(pieces2DArray[specialPieceX, specialPieceY].gameObject);
 							PieceGame newPiece = SpawnNewPiece(specialPieceX, specialPieceY, specialPieceType, true);
 							// Line and cross specials take match[0]'s colour. RAINBOW and SURROUND
 							// get ANY. SURROUND_PLUS keeps the colour it spawned with.

@@ -92,9 +92,8 @@ public virtual void initializSomeComponent(){
 
 public void ShowScoresAndStars(int score)
 {
-    // The three ranges do not overlap, so one call awards at most one star. A score that jumps
-    // past several thresholds skips the lower stars.
-    if (score >= star1Target && score < star2Target){
+    // A score that jumps past several thresholds awards each star below it as well.
+    if (score >= star1Target){
         starIdx=1;
         if (!isTarget1Completed){
         isTarget1Completed = true;
@@ -102,7 +101,8 @@ public void ShowScoresAndStars(int score)
         newFlyingStar.GetComponent<FlyingStar>().StartFlying(stars[0].transform.position);
         StartCoroutine(ActivateTheStar(0));
         }
-    }else if (score >= star2Target && score < star3Target){
+    }
+    if (score >= star2Target){
         starIdx=2;
         if (!isTarget2Completed){
         isTarget2Completed = true;
@@ -110,7 +110,8 @@ public void ShowScoresAndStars(int score)
         newFlyingStar.GetComponent<FlyingStar>().StartFlying(stars[1].transform.position);
         StartCoroutine(ActivateTheStar(1));
         }
-    }else if (score >= star3Target && score > 0){
+    }
+    if (score >= star3Target && score > 0){
         starIdx=3;
         if (!isTarget3Completed){
         isTarget3Completed = true;

@@ -166,27 +166,14 @@ public class LevelObstacle : Level
 	void checkObstacleNeedToCollect(PieceGame piece)
 	{
 		for (int i = 0; i < ostacleToPickList.Count; i++) {
-			if(i<obs_display.Length)
+			// Targets beyond the display slots are counted down unseen.
+			Text numOfElem = i<obs_display.Length ? obs_display [i].transform.Find("num_text").GetComponent<Text>() : null;	
+			bool flag =false;
+			if(piece.Type.ToString()=="NORMAL")
 			{
-				Text numOfElem = obs_display [i].transform.Find("num_text").GetComponent<Text>();	
-				bool flag =false;
-				if(piece.Type.ToString()=="NORMAL")
+				if(piece.IsColored())
 				{
-					if(piece.IsColored())
-					{
-						if(piece.ColorComponent.Color.ToString()==ostacleToPickList[i].Color)
-						{
-							flag=true;
-							finalObs temp=ostacleToPickList[i];
-							if(temp.HowMany>0)
-								--temp.HowMany;
-							ostacleToPickList[i]=temp;
-						}
-					}
-				}
-				else if(piece.Type.ToString()=="OBSTACLE_TOP" )
-				{
-					if(piece.Type.ToString()==ostacleToPickList[i].Type)
+					if(piece.ColorComponent.Color.ToString()==ostacleToPickList[i].Color)
 					{
 						flag=true;
 						finalObs temp=ostacleToPickList[i];
@@ -195,39 +182,50 @@ public class LevelObstacle : Level
 						ostacleToPickList[i]=temp;
 					}
 				}
-				else if(piece.Type.ToString()=="OBSTACLE_DOWN" )
+			}
+			else if(piece.Type.ToString()=="OBSTACLE_TOP" )
+			{
+				if(piece.Type.ToString()==ostacleToPickList[i].Type)
 				{
-					if(piece.Type.ToString()==ostacleToPickList[i].Type)
-					{
-						flag=true;
-						finalObs temp=ostacleToPickList[i];
-						if(temp.HowMany>0)
-							--temp.HowMany;
-						ostacleToPickList[i]=temp;
-					}
+					flag=true;
+					finalObs temp=ostacleToPickList[i];
+					if(temp.HowMany>0)
+						--temp.HowMany;
+					ostacleToPickList[i]=temp;
 				}
-				//Check For Obstacle with strength component zero
-				else if(piece.HasStrength() && piece.StrengthComponent.theStrength == 0)
+			}
+			else if(piece.Type.ToString()=="OBSTACLE_DOWN" )
+			{
+				if(piece.Type.ToString()==ostacleToPickList[i].Type)
 				{
-					if(piece.Type.ToString()==ostacleToPickList[i].Type)
-					{
-						flag=true;
-						finalObs temp=ostacleToPickList[i];
-						if(temp.HowMany>0)
-							--temp.HowMany;
-						ostacleToPickList[i]=temp;
-					}
-				}//ends here...
-				// A finished target shows 0 at once. Otherwise the number waits for the flying
-				// piece animation.
-				if(ostacleToPickList[i].HowMany<=0)
-				{
-					numOfElem.text = "0";
+					flag=true;
+					finalObs temp=ostacleToPickList[i];
+					if(temp.HowMany>0)
+						--temp.HowMany;
+					ostacleToPickList[i]=temp;
 				}
-				else if(flag)
+			}
+			//Check For Obstacle with strength component zero
+			else if(piece.HasStrength() && piece.StrengthComponent.theStrength == 0)
+			{
+				if(piece.Type.ToString()==ostacleToPickList[i].Type)
 				{
-					StartCoroutine(UpdateTargetObstacleScore(piece,obs_display[i],numOfElem,i));
+					flag=true;
+					finalObs temp=ostacleToPickList[i];
+					if(temp.HowMany>0)
+						--temp.HowMany;
+					ostacleToPickList[i]=temp;
 				}
+			}//ends here...
+			// A finished target shows 0 at once. Otherwise the number waits for the flying
+			// piece animation.
+			if(numOfElem!=null && ostacleToPickList[i].HowMany<=0)
+			{
+				numOfElem.text = "0";
+			}
+			else if(numOfElem!=null && flag)
+			{
+				StartCoroutine(UpdateTargetObstacleScore(piece,obs_display[i],numOfElem,i));
 			}
 			
 		}

@@ -186,7 +186,7 @@ namespace UnityEngine
 	/// The Android device seen through Unity's Java bridge: an activity whose package manager lists
 	/// the packages in installedPackages. Off Android it throws, as Unity does.
 	/// </summary>
-	public class AndroidJavaObject
+	public class AndroidJavaObject : IDisposable
 	{
 		public static readonly List<string> installedPackages = new List<string>();
 		readonly object value;
@@ -216,6 +216,9 @@ namespace UnityEngine
 				default: return (T)(object)new AndroidJavaObject(methodName);
 			}
 		}
+
+		/// <summary>Holds no Java reference, so there is nothing to release.</summary>
+		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

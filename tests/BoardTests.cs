@@ -226,6 +226,8 @@ public class BoardTests : GameTest
 		grid.StartCoroutine(grid.Fill());
 		Engine.RunSeconds(0.5f);
 		Assert.True(Shows("No Matches"));
+		for (int i = 0; i < 200 && Count(grid, PieceType.EMPTY) == 0; i++) Engine.RunFrame();
+		Assert.True(DataPreferance.isFilling);
 		Engine.RunSeconds(3);
 		Assert.True(old == null);
 		Assert.Equal(0, Count(grid, PieceType.EMPTY));
@@ -243,6 +245,10 @@ public class BoardTests : GameTest
 		Assert.Equal(-1, PlayerPrefs.GetInt("GamePower3"));
 		Program.Press(0, 1);
 		Assert.Equal(PieceType.NORMAL, grid.GetPieceFromCoordinate(0, 1).Type);
+		grid.SendMessage("activateGamePower", 1);
+		Program.Swap(0, 2, 1, 2);
+		Settle();
+		Assert.True(Shows("24"));
 	}
 
 	[Fact]

@@ -66,7 +66,7 @@ public class LevelTests : GameTest
 		Engine.RunSeconds(2);
 		for (int i = 0; i < 3; i++)
 		{
-			Assert.Equal(i == star, grid.level.stars[i].transform.Find("inner_image").GetComponent<Image>().enabled);
+			Assert.Equal(i <= star, grid.level.stars[i].transform.Find("inner_image").GetComponent<Image>().enabled);
 		}
 		Assert.Equal(score / 720f, grid.level.mainSlider.value, 3);
 	}
@@ -152,10 +152,14 @@ public class LevelTests : GameTest
 		Assert.Equal("2", level.obs_display[3].transform.Find("num_text").GetComponent<Text>().text);
 	}
 
-	[Fact]
-	public void ObstacleLevelWithAllTargetsDoneGivesBonusMovesThenTheWin()
+	[Theory]
+	[InlineData(4)]
+	[InlineData(3)]
+	public void ObstacleLevelWithAllTargetsDoneGivesBonusMovesThenTheWin(int slots)
 	{
 		Grid grid = PlayLevel(2, "LevelByObstacle");
+		LevelObstacle level = (LevelObstacle)grid.level;
+		level.obs_display = level.obs_display.Take(slots).ToArray();
 		LevelObstacle.setExtraMove(-23);
 		int[][] clears = { new[] { 2, 4 }, new[] { 2, 4 }, new[] { 2, 2 }, new[] { 6, 2 }, new[] { 3, 6 }, new[] { 3, 6 }, new[] { 4, 6 }, new[] { 5, 6 }, new[] { 5, 6 } };
 		foreach (int[] cell in clears)
