@@ -46,7 +46,7 @@ public class GameSettingsManager : MonoBehaviour
          }
      );
 
-        btnGameBgMusic.GetComponent<Button>().onClick.AddListener(
+        btnGameBgMusic.onClick.AddListener(
                 () =>
                 {
                     ManagerGameSound.instance.playButtonClick();

@@ -373,7 +373,7 @@ public class Grid : MonoBehaviour {
         PieceType theType
     )
     {
-        GameObject newPiece = (GameObject) Instantiate(
+        GameObject newPiece = Instantiate(
             piecePrefabDict[theType], 
             GetWorldPosition(x, y)+new Vector3(0, 0, 1.5f), 
             Quaternion.identity
@@ -395,7 +395,7 @@ public class Grid : MonoBehaviour {
         bool needSpecialBorn
     )
     {
-        GameObject newPiece = (GameObject) Instantiate(
+        GameObject newPiece = Instantiate(
             piecePrefabDict[theType], 
             GetWorldPosition(x, y), 
             Quaternion.identity
@@ -477,8 +477,8 @@ public class Grid : MonoBehaviour {
 			return false;
 		}
 		
-		return (piece1.X == piece2.X && (int)Mathf.Abs(piece1.Y - piece2.Y) == 1)
-            || (piece1.Y == piece2.Y && (int)Mathf.Abs(piece1.X - piece2.X) == 1);      
+		return (piece1.X == piece2.X && Mathf.Abs(piece1.Y - piece2.Y) == 1)
+            || (piece1.Y == piece2.Y && Mathf.Abs(piece1.X - piece2.X) == 1);      
     }
    
     /// <summary>
@@ -914,7 +914,7 @@ public class Grid : MonoBehaviour {
 			if (pieceBelow.Type == PieceType.EMPTY)
             {
 				Destroy(pieceBelow.gameObject);
-                GameObject newPiece = (GameObject) Instantiate(
+                GameObject newPiece = Instantiate(
                     piecePrefabDict[PieceType.NORMAL], 
                     GetWorldPosition(x, -1), 
                     Quaternion.identity);

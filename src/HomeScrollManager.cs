@@ -59,7 +59,7 @@ numOfTotalLevel = (addLevel+1) * numOfLevelSeeByUser;
 int realCount=-1;
 for (int i = 0; i < numOfTotalLevel; i = i + 1){
 realCount++;
-GameObject theButton = Instantiate(SinLevelButton) as GameObject;
+GameObject theButton = Instantiate(SinLevelButton);
 ButtonHomeLevels buttonHomeLevels = theButton.GetComponent<ButtonHomeLevels>();
 
 buttonHomeLevels.GetComponent<Image>().material = null;
@@ -111,7 +111,7 @@ distanceFromCenterArray = new float[btnHolderPanelArray.Length];
 
 // Panels are taken to be evenly spaced, so the gap between the first two is the step for every
 // panel. At least two panels must be set in btnHolderPanelArray.
-distanceBetweenPanel = (int)Mathf.Abs(btnHolderPanelArray[1].GetComponent<RectTransform>().anchoredPosition.x - btnHolderPanelArray[0].GetComponent<RectTransform>().anchoredPosition.x);
+distanceBetweenPanel = (int)Mathf.Abs(btnHolderPanelArray[1].anchoredPosition.x - btnHolderPanelArray[0].anchoredPosition.x);
 
 }
 
@@ -183,9 +183,9 @@ int itemPadding = (int)cellHeight;
 // Example: 100 levels, 4 columns, 100 high cells, 20 spacing gives 25*100 + 25*20 + 100 = 3100.
 float noOfCells = (numOfrows*cellHeight) + (oneMoreRow * cellHeight) + (numOfrows * verticalSpacing) + itemPadding;
 
-Vector2 cellSizeY = rectTransform.GetComponent<RectTransform>().sizeDelta;
+Vector2 cellSizeY = rectTransform.sizeDelta;
 cellSizeY = new Vector2(cellSizeY.x,noOfCells);
-rectTransform.GetComponent<RectTransform>().sizeDelta=cellSizeY;
+rectTransform.sizeDelta=cellSizeY;
 
 }
 

@@ -273,7 +273,7 @@ protected virtual IEnumerator WaitForGridFillAndShowGameOver(bool isWin){
 
 public void showRisingText(int points, Vector3 thePosition){
 
-        GameObject RisingText = Instantiate(risingTextPfav, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject RisingText = Instantiate(risingTextPfav, new Vector3(0, 0, 0), Quaternion.identity);
         RisingText.transform.position = thePosition + new Vector3(0, 0, 0);
         RisingText.transform.name = "RisingT1";
         RisingText.GetComponent<TextMesh>().text = "+" + points;
@@ -285,7 +285,7 @@ public void showRisingUITextString(string textToShow, Vector3 thePosition, bool 
 // Needs an object named "Canvas" in the loaded scenes. autoDestroyAfter -1 keeps the text on
 // screen.
 GameObject Canvas = GameObject.Find("Canvas");
-GameObject RisingText = Instantiate(risingUITextPfav) as GameObject;
+GameObject RisingText = Instantiate(risingUITextPfav);
 RisingText.transform.position = thePosition;
 if (doNotDestroy){
 RisingText.GetComponent<AutoDestroy>().autoDestroyAfter = -1;
@@ -293,7 +293,7 @@ RisingText.GetComponent<AutoDestroy>().autoDestroyAfter = -1;
 
 Text uiText = RisingText.transform.Find("text_inner").GetComponent<Text>();
 uiText.transform.localScale = new Vector3(1, 1, 1);
-uiText.GetComponent<Text>().text = textToShow;
+uiText.text = textToShow;
 
 
 RisingText.transform.SetParent(Canvas.transform,false);
@@ -304,7 +304,7 @@ RisingText.transform.SetParent(Canvas.transform,false);
 public void showRisingUITextBonusTime(string textToShow, Vector3 thePosition, bool doNotDestroy){
 
 GameObject Canvas = GameObject.Find("Canvas");
-GameObject RisingText = Instantiate(risingUITextBonusPfav) as GameObject;
+GameObject RisingText = Instantiate(risingUITextBonusPfav);
 RisingText.transform.position = thePosition;
 if (doNotDestroy){
 RisingText.GetComponent<AutoDestroy>().autoDestroyAfter = -1;
@@ -312,7 +312,7 @@ RisingText.GetComponent<AutoDestroy>().autoDestroyAfter = -1;
 
 Text uiText = RisingText.transform.Find("text_inner").GetComponent<Text>();
 uiText.transform.localScale = new Vector3(1, 1, 1);
-uiText.GetComponent<Text>().text = textToShow;
+uiText.text = textToShow;
 
 
 RisingText.transform.SetParent(Canvas.transform,false);
