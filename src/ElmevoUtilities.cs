@@ -30,17 +30,16 @@ public static class ElmevoUtilities
     {
         AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager", new object[0]);
-        AndroidJavaObject appList = packageManager.Call<AndroidJavaObject>("getInstalledPackages", new object[] { 0 });
-        int num = appList.Call<int>("size", new object[0]);
-        for (int i = 0; i < num; i++)
+        AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
+        AndroidJavaObject appList = packageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
+        int appCount = appList.Call<int>("size");
+        for (int i = 0; i < appCount; i++)
         {
-            AndroidJavaObject appInfo = appList.Call<AndroidJavaObject>("get", new object[] { i });
-            string text = appInfo.Get<string>("packageName");
+            AndroidJavaObject appInfo = appList.Call<AndroidJavaObject>("get", i);
+            string packageName = appInfo.Get<string>("packageName");
             appInfo.Dispose();
             // CompareTo returns 0 only on an exact ordinal match of the whole name.
-            int num2 = text.CompareTo(package);
-            if (num2 == 0)
+            if (packageName.CompareTo(package) == 0)
             {
                 return true;
             }

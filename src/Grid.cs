@@ -610,11 +610,8 @@ public class Grid : MonoBehaviour {
 		int backUp2X = piece2.X; 
 		int backUp2Y = piece2.Y;
 
-		int piece1X = piece1.X; 
-		int piece1Y = piece1.Y;
-
 		piece1.MovableComponent.Move(piece2.X, piece2.Y, moveTime);
-        piece2.MovableComponent.Move(piece1X, piece1Y, moveTime);
+        piece2.MovableComponent.Move(backUp1X, backUp1Y, moveTime);
 
 		yield return new WaitForSeconds(.3f);
 
