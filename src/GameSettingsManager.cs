@@ -120,9 +120,9 @@ public class GameSettingsManager : MonoBehaviour
                     {
                         // On other platforms the page link is opened first. The web address
                         // follows if under a second of level time passes.
-                        var t1 = Time.timeSinceLevelLoad;
+                        var openTime = Time.timeSinceLevelLoad;
                         Application.OpenURL(fbId);
-                        if (Time.timeSinceLevelLoad - t1 <= 1f) Application.OpenURL(fbUrl);
+                        if (Time.timeSinceLevelLoad - openTime <= 1f) Application.OpenURL(fbUrl);
                     }
                 }
             );

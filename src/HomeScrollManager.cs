@@ -56,19 +56,17 @@ numOfTotalLevel = (addLevel+1) * numOfLevelSeeByUser;
 
 
 
-int realCount=-1;
 for (int i = 0; i < numOfTotalLevel; i = i + 1){
-realCount++;
 GameObject theButton = Instantiate(SinLevelButton);
 ButtonHomeLevels buttonHomeLevels = theButton.GetComponent<ButtonHomeLevels>();
 
 buttonHomeLevels.GetComponent<Image>().material = null;
-buttonHomeLevels.TextLevelNumber.text = (realCount+1) + string.Empty;
+buttonHomeLevels.TextLevelNumber.text = (i+1) + string.Empty;
 
 
-                if (realCount < alreadyUnlockedTotalLevel){
+                if (i < alreadyUnlockedTotalLevel){
                     buttonHomeLevels.LockIcon.SetActive(false);
-                    int actuallStarRankings = DataPreferance.instance.getStarRankingOfLevel(realCount + 1);
+                    int actuallStarRankings = DataPreferance.instance.getStarRankingOfLevel(i + 1);
                     for (int j1=0; j1<3; j1++){                        
                         if ( (j1+1) <= actuallStarRankings){
                             buttonHomeLevels.StarImage[j1].transform.Find("img_inner").GetComponent<Image>().enabled = true;
@@ -78,7 +76,7 @@ buttonHomeLevels.TextLevelNumber.text = (realCount+1) + string.Empty;
                     }
                     // Copy the loop value so each listener keeps its own level number rather than
                     // a shared variable.
-                    int capturedNumber=realCount;
+                    int capturedNumber=i;
                     theButton.GetComponent<Button>().onClick.AddListener(()=>{ 
                     ManagerGameSound.instance.playButtonClick();
                     DataPreferance.currentLevelNumber = capturedNumber+1;
@@ -95,7 +93,7 @@ buttonHomeLevels.TextLevelNumber.text = (realCount+1) + string.Empty;
 
                 // Only the next level to unlock shows the lock icon; the ones after it keep the
                 // prefab's state.
-                if (realCount == alreadyUnlockedTotalLevel){
+                if (i == alreadyUnlockedTotalLevel){
                     buttonHomeLevels.LockIcon.SetActive(true);
                 }
 
@@ -181,11 +179,11 @@ int itemPadding = (int)cellHeight;
 
 // Full rows plus one partial row, spacing once per full row, and one extra cell height as padding.
 // Example: 100 levels, 4 columns, 100 high cells, 20 spacing gives 25*100 + 25*20 + 100 = 3100.
-float noOfCells = (numOfrows*cellHeight) + (oneMoreRow * cellHeight) + (numOfrows * verticalSpacing) + itemPadding;
+float containerHeight = (numOfrows*cellHeight) + (oneMoreRow * cellHeight) + (numOfrows * verticalSpacing) + itemPadding;
 
-Vector2 cellSizeY = rectTransform.sizeDelta;
-cellSizeY = new Vector2(cellSizeY.x,noOfCells);
-rectTransform.sizeDelta=cellSizeY;
+Vector2 containerSize = rectTransform.sizeDelta;
+containerSize = new Vector2(containerSize.x,containerHeight);
+rectTransform.sizeDelta=containerSize;
 
 }
 

@@ -89,30 +89,30 @@ public class LevelObstacle : Level
 		movesUsed = 0;
 		bonusMsgShowing = false;
 		StaticRemainMoves.showRemainingMoves (numMoves - movesUsed);
-		//i.e. RED.5 is splited into obsName="RED", obsNumber = 5
+		//i.e. RED.5 is split into colorName="RED", numObj = 5
 		for (int i = 0; i < temp_obs_array.Length; i++) {
-			string t1;
-			string t2;
+			string typeName;
+			string colorName;
 			int numObj=0;
 			// An entry whose name contains a normal color becomes type "NORMAL" with that color.
 			// Any other entry uses its name as both type and color. An entry without '.' throws on
 			// index 1. A count that fails to parse stays 0.
 			if(normal_piece_color_array.Any(temp_obs_array[i].Split('.')[0].Contains))
 			{
-				t1="NORMAL";
-				t2=temp_obs_array[i].Split('.')[0].Trim();
+				typeName="NORMAL";
+				colorName=temp_obs_array[i].Split('.')[0].Trim();
 				int.TryParse(temp_obs_array[i].Split('.')[1], out numObj);
 			}
 			else
 			{
-				t1=temp_obs_array[i].Split('.')[0].Trim();
-				t2=temp_obs_array[i].Split('.')[0].Trim();
+				typeName=temp_obs_array[i].Split('.')[0].Trim();
+				colorName=temp_obs_array[i].Split('.')[0].Trim();
 				int.TryParse(temp_obs_array[i].Split('.')[1], out numObj);
 				// A count of -1 means every piece of that type currently on the grid.
 				if(numObj==-1)
-					numObj = grid.GetPiecesOfTypeByString(t1).Count;
+					numObj = grid.GetPiecesOfTypeByString(typeName).Count;
 			}
-			ostacleToPickList.Add (new finalObs (t1, t2, numObj));
+			ostacleToPickList.Add (new finalObs (typeName, colorName, numObj));
 		}
 
 		//Update UI num obstacle:
