@@ -106,7 +106,7 @@ public void ShowScoresAndStars(int score)
         starIdx=2;
         if (!isTarget2Completed){
         isTarget2Completed = true;
-        GameObject newFlyingStar = Instantiate(flyingStar, new Vector3(0, 0, 0), Quaternion.identity);
+        GameObject newFlyingStar = Instantiate(flyingStar, Vector3.zero, Quaternion.identity);
         newFlyingStar.GetComponent<FlyingStar>().StartFlying(stars[1].transform.position);
         StartCoroutine(ActivateTheStar(1));
         }
@@ -273,8 +273,8 @@ protected virtual IEnumerator WaitForGridFillAndShowGameOver(bool isWin){
 
 public void showRisingText(int points, Vector3 thePosition){
 
-        GameObject RisingText = Instantiate(risingTextPfav, new Vector3(0, 0, 0), Quaternion.identity);
-        RisingText.transform.position = thePosition + new Vector3(0, 0, 0);
+        GameObject RisingText = Instantiate(risingTextPfav, Vector3.zero, Quaternion.identity);
+        RisingText.transform.position = thePosition;
         RisingText.transform.name = "RisingT1";
         RisingText.GetComponent<TextMesh>().text = "+" + points;
 
